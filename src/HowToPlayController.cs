@@ -13,7 +13,10 @@ public class HowToPlayController : MonoBehaviour
 
 	void Start()
 	{
-		
+		if (PlayerPrefs.GetInt(isAutoHasDone) == 0)
+			ShowHowToPlay();
+		else
+			HideHowToPlay();
 	}	
 	
 	public void ShowHowToPlay() 

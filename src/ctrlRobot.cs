@@ -83,6 +83,7 @@ public class ctrlRobot : MonoBehaviour, ITrackableEventHandler
                 float fDragDistance = ((v3MousePos.x)-(m_v3PreInputPos.x)) + ((v3MousePos.y)-(m_v3PreInputPos.y));
                 m_fDragAmount-=Mathf.Abs(fDragDistance);
                 m_v3RoborRotNow.y += fDragDistance*m_fRotateRate;
+                transform.localEulerAngles = m_v3RoborRotNow;
                 m_v3PreInputPos = v3MousePos;
             }
             else

@@ -99,7 +99,7 @@ public class ctrlViewLeaveGame : ctrlView
 
 	public void Update()
 	{
-		int iAni = m_Animator.GetCurrentAnimatorStateInfo(0).fullPathHash;
+		int iAni = Animator.GetCurrentAnimatorStateInfo(0).fullPathHash;
 		// GetKey stays true every frame while held. The Normal-state check limits how often
 		// OnClickPrevious runs.
 		if(iAni != utilConstNumber.SHNormal) 

@@ -77,7 +77,7 @@ public class ctrlViewWeb : ctrlView
 	
 	public void Update()
 	{
-		int iAni = m_Animator.GetCurrentAnimatorStateInfo(0).fullPathHash;
+		int iAni = Animator.GetCurrentAnimatorStateInfo(0).fullPathHash;
 		if(iAni != utilConstNumber.SHNormal) 
 			return;
 		
