@@ -135,7 +135,7 @@ public static class Program
 			listParts.Add("color=" + sprite.color.r.ToString("0.###") + "," + sprite.color.g.ToString("0.###") + "," + sprite.color.b.ToString("0.###") + "," + sprite.color.a.ToString("0.###"));
 		}
 		if (gobj.GetComponent<Animator>() is Animator anim && anim.stateName != null) listParts.Add("state=" + anim.stateName);
-		if (gobj.GetComponent<Camera>() is Camera cam) listParts.Add("rect=" + cam.rect.x + "," + cam.rect.y + "," + cam.rect.width + "," + cam.rect.height);
+		if (gobj.GetComponent<Camera>() is Camera cam && cam.rect.position != Vector2.zero) listParts.Add("rect=" + cam.rect.x + "," + cam.rect.y + "," + cam.rect.width + "," + cam.rect.height);
 		if (gobj.GetComponent<WebViewObject>() is WebViewObject web)
 			listParts.Add("url=" + web.Url + " margins=" + string.Join(",", web.Margins) + " visible=" + web.Visibility);
 		Console.WriteLine(string.Join(" ", listParts));

@@ -25,6 +25,7 @@ namespace UnityEngine
 		public static implicit operator bool(Object o) { return o != null; }
 		public override bool Equals(object o) { return o is Object obj ? this == obj : o is null && m_bDestroyed; }
 		public override int GetHashCode() { return base.GetHashCode(); }
+		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
 		/// <summary>A deep copy of a GameObject and its children and components, into the scene.</summary>
 		public static Object Instantiate(Object original)
