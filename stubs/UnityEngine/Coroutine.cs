@@ -46,7 +46,7 @@ namespace UnityEngine
 				case WaitForEndOfFrame _: return bEndOfFrame && (Engine.FrameCount > m_iWaitFrame || !m_bWaitInEnd && Engine.InFrame);
 				case WaitForSeconds wait: return !bEndOfFrame && Engine.FrameCount > m_iWaitFrame && Engine.Time - m_dWaitTime >= wait.m_fSeconds - 1e-6;
 				case Coroutine co: return co.m_bDone;
-				case WWW www: return www.WaitDone();
+				case WWW www: return !bEndOfFrame && Engine.FrameCount > m_iWaitFrame && www.WaitDone();
 				default: return !bEndOfFrame && Engine.FrameCount > m_iWaitFrame;
 			}
 		}

@@ -143,16 +143,21 @@ namespace UnityEngine
 			Time = FrameCount * FrameTime;
 			InFrame = true;
 
-			List<Behaviour> listLive = _LiveBehaviours();
-			foreach (Behaviour beh in listLive)
+			// A behaviour that a Start enables starts in the same frame.
+			bool bStarted = true;
+			while (bStarted)
 			{
-				if (beh.m_bLive && !beh.m_bStarted)
+				bStarted = false;
+				foreach (Behaviour beh in _LiveBehaviours())
 				{
-					beh.m_bStarted = true;
-					Message(beh, "Start");
+					if (beh.m_bLive && !beh.m_bStarted)
+					{
+						beh.m_bStarted = bStarted = true;
+						Message(beh, "Start");
+					}
 				}
 			}
-			foreach (Behaviour beh in listLive)
+			foreach (Behaviour beh in _LiveBehaviours())
 				if (beh.m_bLive && beh.m_bStarted) Message(beh, "Update");
 
 			_ResumeCoroutines(false);
