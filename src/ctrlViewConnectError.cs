@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections;
 
 /// <summary>
 /// Shown when the content server cannot be reached. Retry runs the check again.
@@ -41,6 +42,14 @@ public class ctrlViewConnectError : ctrlView
 			return;
 
 		FrameOwner.PopViewNoShowPrevious();
+		FrameOwner.StartCoroutine(_Retry());
+	}
+
+	private IEnumerator _Retry()
+	{
+		// A check that fails again pushes this view, which shows only once its hide has ended.
+		while(gameObject.activeSelf)
+			yield return null;
 
 		// The loading view is still shown when the version file failed, and hidden when a
 		// resource download failed.
