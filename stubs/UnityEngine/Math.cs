@@ -26,7 +26,6 @@ namespace UnityEngine
 		public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
 		public static Vector3 zero { get { return new Vector3(0f, 0f, 0f); } }
 		public static Vector3 one { get { return new Vector3(1f, 1f, 1f); } }
-		public static Vector3 forward { get { return new Vector3(0f, 0f, 1f); } }
 		public float magnitude { get { return (float)Math.Sqrt(x * x + y * y + z * z); } }
 		public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
 		public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
@@ -69,8 +68,6 @@ namespace UnityEngine
 			Quaternion qz = new Quaternion(0f, 0f, (float)Math.Sin(fz * h), (float)Math.Cos(fz * h));
 			return qy * qx * qz;
 		}
-
-		public static Quaternion Euler(Vector3 v) { return Euler(v.x, v.y, v.z); }
 
 		/// <summary>Angles in degrees from 0 to 360.</summary>
 		public Vector3 eulerAngles

@@ -41,7 +41,7 @@ namespace UnityEngine
 			}
 		}
 
-		public Ray ScreenPointToRay(Vector3 position) { return new Ray(position, Vector3.forward); }
+		public Ray ScreenPointToRay(Vector3 position) { return new Ray(position, new Vector3(0f, 0f, 1f)); }
 	}
 
 	public class Renderer : Component

@@ -39,10 +39,6 @@ namespace UnityEngine
 			get { return m_parent is null ? localPosition : m_parent.position + localPosition; }
 		}
 
-		public int childCount { get { return m_listChildren.Count; } }
-
-		public Transform GetChild(int i) { return m_listChildren[i]; }
-
 		public void Translate(Vector3 v3) { localPosition += v3; }
 
 		public Transform Find(string strName)

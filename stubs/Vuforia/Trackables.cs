@@ -15,7 +15,7 @@ namespace Vuforia
 
 		private readonly List<ITrackableEventHandler> m_listHandlers = new List<ITrackableEventHandler>();
 
-		public Status CurrentStatus { get; private set; } = Status.NOT_FOUND;
+		private Status m_status = Status.NOT_FOUND;
 
 		public void RegisterTrackableEventHandler(ITrackableEventHandler handler)
 		{
@@ -25,15 +25,14 @@ namespace Vuforia
 		/// <summary>The host's call: the camera sees the marker with this status; every handler is told.</summary>
 		public void SetStatus(Status newStatus)
 		{
-			Status previous = CurrentStatus;
-			CurrentStatus = newStatus;
+			Status previous = m_status;
+			m_status = newStatus;
 			foreach (ITrackableEventHandler handler in m_listHandlers.ToArray()) handler.OnTrackableStateChanged(previous, newStatus);
 		}
 	}
 
 	public class MarkerBehaviour : TrackableBehaviour
 	{
-		public int MarkerId;
 	}
 
 	/// <summary>Vuforia's sample handler, plain: it only listens to its marker.</summary>
@@ -57,9 +56,7 @@ namespace Vuforia
 		/// <summary>A new GameObject of that name with a MarkerBehaviour.</summary>
 		public MarkerBehaviour CreateMarker(int markerID, string trackableName, float size)
 		{
-			MarkerBehaviour marker = new GameObject(trackableName).AddComponent<MarkerBehaviour>();
-			marker.MarkerId = markerID;
-			return marker;
+			return new GameObject(trackableName).AddComponent<MarkerBehaviour>();
 		}
 	}
 
