@@ -64,6 +64,7 @@ public class ctrlDLCMgr : ptnSingletonMono<ctrlDLCMgr>
     public IEnumerator SyncVersionFile()
     {
         m_strErrorMsg = string.Empty;
+        m_listNeedUpdate.Clear();
       
         Debug.Log("[ctrlDLCMgr] Device Language: " + utilNames.GetSystemLanguage);
         Debug.Log("[ctrlDLCMgr] Ready to Download VersionFile");

@@ -105,6 +105,26 @@ public class StartTests
 	}
 
 	[Fact]
+	public void RetryAfterAFailedDownloadFetchesOnlyWhatIsStillMissing()
+	{
+		string strDlc = new Uri(_Away()).LocalPath, strMissing = Path.Combine(strDlc, "Android/Model/me1301a_model.unity3d");
+		PlayerRun.SeedDownload(strDlc);
+		File.Move(strMissing, strMissing + ".away");
+		using PlayerRun run = new PlayerRun(PlayerRun.NewData(), "file://" + strDlc);
+		string strAll = run.Send("wait 3", "dump");
+		Assert.Contains("Frame/ViewConnectError state=Normal", strAll);
+		Assert.Equal(24, _Count(strAll, "[Log] Updated : "));
+		File.Move(strMissing + ".away", strMissing);
+		string strOut = run.Send("click BtnRetry", "wait 0.5", "dump");
+		Assert.Contains("[Log] [ctrlViewLoading] ResNumNeedUpdate: 22\n", strOut);
+		Assert.Matches("uiLableDownloadInfo text=\"\\( \\d+ / 22 \\)\"", strOut);
+		strAll += strOut += run.Send("wait 4", "dump");
+		Assert.Equal(22, _Count(strOut, "[Log] Updated : "));
+		Assert.Contains("Frame/ViewGameStart state=Normal", strOut);
+		Assert.DoesNotContain("[Exception]", strAll);
+	}
+
+	[Fact]
 	public void AnOtherAppVersionOffersTheNewOneThenDownloads()
 	{
 		using PlayerRun run = new PlayerRun(PlayerRun.NewData(), null, "--version", "1.04");
