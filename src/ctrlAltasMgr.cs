@@ -30,7 +30,7 @@ public class ctrlAltasMgr : ptnSingleton<ctrlAltasMgr> {
             for (int j = 0; j < allItems.GetLength(0); j++)
             {
                 string strKey = allItems[j,0];
-                tempDic.Add(strKey, allItems[j, 1]);
+                tempDic[strKey] = allItems[j, 1];
                 allAtlasList.Add(strCSV + ":" + strKey);
             }
             mapAtlasDic.Add(strCSV,tempDic);
@@ -92,8 +92,8 @@ public class ctrlAltasMgr : ptnSingleton<ctrlAltasMgr> {
         {
             if (robotCardQue.Count > 2)
             {
-                robotCardQue.Dequeue();
-                ctrlAssetBundleMgr.Instance.UnloadOneCardAtlasAssetBundle();
+                string strOldest = robotCardQue.Dequeue();
+                ctrlAssetBundleMgr.Instance.UnloadOneCardAtlasAssetBundle(pathAtlasFolder + strOldest);
             }
             robotCardQue.Enqueue(strBundle);
         }
@@ -106,8 +106,8 @@ public class ctrlAltasMgr : ptnSingleton<ctrlAltasMgr> {
         int iLength = robotCardQue.Count;
         for (int i = 0; i < iLength; i++)
         {
-            robotCardQue.Dequeue();
-            ctrlAssetBundleMgr.Instance.UnloadOneCardAtlasAssetBundle();
+            string strOldest = robotCardQue.Dequeue();
+            ctrlAssetBundleMgr.Instance.UnloadOneCardAtlasAssetBundle(pathAtlasFolder + strOldest);
         }
     }
 

@@ -119,6 +119,8 @@ public class ctrlAssetBundleMgr : ptnSingletonMono<ctrlAssetBundleMgr> {
         if (curAssetBundle.assetBundle == null)
         {
             Debug.LogWarning("Asset is Null: " + strAssetName);
+            callBackDic[strResName](null);
+            callBackDic.Remove(strResName);
             yield return null;
         }
         else
@@ -137,28 +139,33 @@ public class ctrlAssetBundleMgr : ptnSingletonMono<ctrlAssetBundleMgr> {
                 }
             }
             curAssetBundle.assetBundle.Unload(false);
-            callBackDic[strResName](m_mapResources[strResName]);
+            callBackDic[strResName](m_mapResources.ContainsKey(strResName) ? m_mapResources[strResName] : null);
             callBackDic.Remove(strResName);
         }
     }
 
-    public void UnloadOneCardAtlasAssetBundle()
+    public void UnloadOneCardAtlasAssetBundle(string strBundlePath)
     {
-        Object[] aryPrefabs = atlasAssetBundleList[0].LoadAllAssets();
+        int iBundle = atlasAseetBundlePath.IndexOf(strBundlePath);
+        if (iBundle < 0)
+        {
+            return;
+        }
+        Object[] aryPrefabs = atlasAssetBundleList[iBundle].LoadAllAssets();
         for (int i = 0; i < aryPrefabs.Length; i++)
         {
             Object curObject = aryPrefabs[i];
             if (typeof(GameObject).IsAssignableFrom(aryPrefabs[i].GetType()) &&
-                m_mapResources.ContainsKey(atlasAseetBundlePath[0] + ":" + curObject.name))
+                m_mapResources.ContainsKey(atlasAseetBundlePath[iBundle] + ":" + curObject.name))
             {
-                m_mapResources.Remove(atlasAseetBundlePath[0] + ":" + curObject.name);
+                m_mapResources.Remove(atlasAseetBundlePath[iBundle] + ":" + curObject.name);
             }
         }
 
-        Debug.Log("[ctrlAssetBundleMgr] Unload Card Assetbundle: " + atlasAssetBundleList[0].mainAsset);
-        atlasAssetBundleList[0].Unload(true);
-        atlasAssetBundleList.RemoveAt(0);
-        atlasAseetBundlePath.RemoveAt(0);
+        Debug.Log("[ctrlAssetBundleMgr] Unload Card Assetbundle: " + atlasAssetBundleList[iBundle].mainAsset);
+        atlasAssetBundleList[iBundle].Unload(true);
+        atlasAssetBundleList.RemoveAt(iBundle);
+        atlasAseetBundlePath.RemoveAt(iBundle);
     }
 
     public void UnloadOneModelAssetBundle()

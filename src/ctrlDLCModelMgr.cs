@@ -34,7 +34,7 @@ public class ctrlDLCModelMgr : ptnSingleton<ctrlDLCModelMgr>{
             for (int j = 0; j < allItems.GetLength(0); j++)
             {
                 string strKey = allItems[j,0];
-                tempDic.Add(strKey, allItems[j, 1]);
+                tempDic[strKey] = allItems[j, 1];
                 m_listAllModels.Add(strCSV + ":" + strKey);
             }
             m_mapModels.Add(strCSV,tempDic);

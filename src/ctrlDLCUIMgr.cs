@@ -40,7 +40,7 @@ public class ctrlDLCUIMgr : ptnSingleton<ctrlDLCUIMgr>
             for (int j = 0; j < allItems.GetLength(0); j++)
             {
                 string strKey = allItems[j,0];
-                tempDic.Add(strKey, allItems[j, 1]);
+                tempDic[strKey] = allItems[j, 1];
                 m_listAllUIs.Add(strCSV + ":" + strKey);
             }
             m_mapUIs.Add(strCSV,tempDic);

@@ -35,7 +35,7 @@ public class ctrlRobotVersionMgr : ptnSingletonMono<ctrlRobotVersionMgr>
             string strFileName=Path.GetFileName(astrFilePath[i]);
 
             // Unity .meta files and .svn paths are skipped, so they never become versions.
-            if (strFileName.EndsWith(".meta")||strFileName.Contains(".svn"))
+            if (strFileName.EndsWith(".meta")||astrFilePath[i].Substring(m_strFolderRobotVersion.Length).Contains(".svn"))
                 continue;
 
             // The version name is the text before the first dot, e.g. "V2.1.csv" gives "V2".
@@ -43,7 +43,7 @@ public class ctrlRobotVersionMgr : ptnSingletonMono<ctrlRobotVersionMgr>
             string strFileNameExceptExt=astrFileNameTmp[0];
             jsonRobotVersion jsonRobVersion = new jsonRobotVersion ();
             jsonRobVersion.Version = strFileNameExceptExt;
-            string[,] astrRobot = utilCsvReader.ReadString (m_strFolderRobotVersion + strFileName);
+            string[,] astrRobot = utilCsvReader.ReadString (astrFilePath[i]);
             // Only files with exactly two columns, robot id and frame marker id, fill the robot
             // list.
             if (astrRobot.GetLength(1) == 2 ) {

@@ -18,6 +18,8 @@ public class ctrlSprtRobotIcon : MonoBehaviour
 
     public void CallBackAfterIconLoad(Object ResLoad)
     {
+        // A bundle that failed to load hands on null: the icon keeps no atlas.
+        if (ResLoad == null) return;
         UISprite sprtIcon = GetComponent<UISprite>();
         sprtIcon.atlas = (ResLoad as GameObject).GetComponent<UIAtlas>();
         sprtIcon.spriteName = RobotId;

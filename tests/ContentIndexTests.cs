@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -56,6 +57,16 @@ public class ContentIndexTests
 		UnityEngine.Object[] aCards = new[] { "me1301a", "me0111a", "me1302a", "me0114a" }.Select(n => atlases.GetCardAtlas(n + ".unity3d:" + n)).ToArray();
 		Assert.Equal(new[] { false, true, true, true }, aCards.Select(o => o != null));
 		Assert.Equal("me1301a", atlases.GetCardAtlas("me1301a.unity3d:me1301a").name);
+		// A card bundle that fails to load is queued with no bundle: its turn to go unloads nothing.
+		atlases.UnloadAllCardAtlasAssetbundles();
+		File.Delete(strData + "/Android/Atlas/me0204a.unity3d");
+		Assert.Null(atlases.GetCardAtlas("me0204a.unity3d:me0204a"));
+		UnityEngine.Object card = atlases.GetCardAtlas("me1301a.unity3d:me1301a");
+		atlases.GetCardAtlas("me0111a.unity3d:me0111a");
+		atlases.GetCardAtlas("me1302a.unity3d:me1302a");
+		Assert.True(card != null);
+		atlases.UnloadAllCardAtlasAssetbundles();
+		Assert.True(card == null);
 		UnityEngine.Object.DestroyImmediate(bundles.gameObject);
 	}
 
@@ -87,6 +98,29 @@ public class ContentIndexTests
 		Assert.Equal(new[] { "1 Logo", "2 Logo" }, listCalls);
 		bundles.LoadFromAssetBundleAsync(strUI + "Logo.unity3d", "Logo", o => listCalls.Add("3 " + o.name));
 		Assert.Equal(new[] { "1 Logo", "2 Logo", "3 Logo" }, listCalls);
+		// A bundle that fails to load calls back with null, and is asked for anew next time.
+		for (int i = 4; i < 6; i++)
+		{
+			bundles.LoadFromAssetBundleAsync(strUI + "Nope.unity3d", "Nope", o => listCalls.Add(i + " " + (o == null)));
+			RulesTests.Frames(3);
+		}
+		Assert.Equal(new[] { "4 True", "5 True" }, listCalls.Skip(3));
 		UnityEngine.Object.DestroyImmediate(bundles.gameObject);
+	}
+
+	[Fact]
+	public void RobotVersionsComeFromEveryFileBelowTheirFolderButMetaAndSvnOnes()
+	{
+		string strData = PlayerRun.NewData(), strDir = strData + "/Common/RobotVersion/";
+		foreach (string strFile in new[] { "000.csv", "000.csv.meta", "sub/001.csv", ".svn/entries" })
+		{
+			Directory.CreateDirectory(Path.GetDirectoryName(strDir + strFile));
+			File.WriteAllText(strDir + strFile, "me" + strFile.Length + ",1\n");
+		}
+		Application.persistentDataPath = strData;
+		ctrlRobotVersionMgr versions = RulesTests.Fresh<ctrlRobotVersionMgr>();
+		versions.ReloadSetting();
+		Assert.Equal("000:me7 001:me11", Sorted(versions.ListRobotVersions.Select(v => v.Version + ":" + string.Join(",", v.ListRobots.Select(r => r.RobotId)))));
+		UnityEngine.Object.DestroyImmediate(versions.gameObject);
 	}
 }
