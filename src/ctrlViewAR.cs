@@ -60,7 +60,7 @@ public class ctrlViewAR : ctrlView
 		if(iAni != utilConstNumber.SHNormal) 
 			return;
 
-		if(Input.GetKey(KeyCode.Escape))
+		if(Input.GetKeyDown(KeyCode.Escape))
 		{
 			OnClickPrevious();
 		}

@@ -264,9 +264,8 @@ public class ctrlViewGallary : ctrlView
             return;
         }
 
-        // GetKey is true on every frame the key is held, so the Normal-state guard above is what
-        // stops repeated back navigation.
-        if (Input.GetKey(KeyCode.Escape))
+        // GetKeyDown is true only on the frame the key goes down, so a held key goes back once.
+        if (Input.GetKeyDown(KeyCode.Escape))
         {
             OnClickPrevious();
         }

@@ -135,7 +135,7 @@ public class ctrlViewGallaryDetail : ctrlView
         }
     
     
-        if (Input.GetKey(KeyCode.Escape))
+        if (Input.GetKeyDown(KeyCode.Escape))
         {
             OnClickPrevious();
         }
@@ -143,14 +143,15 @@ public class ctrlViewGallaryDetail : ctrlView
         if (TransSvRobot != null && ModelCamera != null)
         {
             float x = TransSvRobot.localPosition.x;
-            // Once the pages scroll past -1080, the model camera slides in. At x = -1080 the ratio
-            // is 1, so the camera is one full viewport width right. At x = -1800 the ratio is 0,
-            // giving the original rect. Beyond -1800 the ratio goes negative.
+            // Once the pages scroll past -1080, the model camera slides in. Until then, and at
+            // x = -1080, the ratio is 1, so the camera is one full viewport width right. At
+            // x = -1800 the ratio is 0, giving the original rect. Beyond -1800 it goes negative.
+            float fRatio = 1.0f;
             if (x <= ShowModelPosStart)
             {
-                float fRatio = 1.0f - (Mathf.Abs(x - ShowModelPosStart) / ShowModelRange);
-                ModelCamera.rect = new Rect(m_v4OrigCameraRect.x + fRatio, m_v4OrigCameraRect.y, m_v4OrigCameraRect.z, m_v4OrigCameraRect.w);
+                fRatio = 1.0f - (Mathf.Abs(x - ShowModelPosStart) / ShowModelRange);
             }
+            ModelCamera.rect = new Rect(m_v4OrigCameraRect.x + fRatio, m_v4OrigCameraRect.y, m_v4OrigCameraRect.z, m_v4OrigCameraRect.w);
         }
 
         // Polled each frame while held, so a held button turns the model 10 degrees per frame.

@@ -157,11 +157,11 @@ public class ctrlViewGameMain : ctrlView
         int iState = this.Animator.GetCurrentAnimatorStateInfo(0).fullPathHash;
         if (iState == utilConstNumber.SHNormal)
         {
-            // Escape is ignored while the leave-game prompt is open, so it is not pushed again on
-            // every frame the key is held.
+            // Escape is ignored while the leave-game prompt is open, so a press that closes it does
+            // not push it again.
             if (!(FrameOwner as ctrlFreamGame).ViewLeaveGame.gameObject.activeSelf)
             {
-                if (Input.GetKey(KeyCode.Escape))
+                if (Input.GetKeyDown(KeyCode.Escape))
                 {
                     // The menu marks itself inactive but stays visible, because the prompt is
                     // pushed without hiding the previous view.

@@ -80,6 +80,7 @@ public class ctrlViewLeaveGame : ctrlView
 
 		ptnSingletonMono<ctrlSoundMgr>.Instance.Play(ptnSingletonMono<ctrlSoundMgr>.Instance.ACBtnCancelClick, false);
 		FrameOwner.PopViewNoShowPrevious();
+		((ctrlFreamGame)FrameOwner).ViewGameMain.IsActive = true;
 	}
 
 	public override void OnClickPrevious ()
@@ -100,12 +101,12 @@ public class ctrlViewLeaveGame : ctrlView
 	public void Update()
 	{
 		int iAni = Animator.GetCurrentAnimatorStateInfo(0).fullPathHash;
-		// GetKey stays true every frame while held. The Normal-state check limits how often
-		// OnClickPrevious runs.
+		// GetKeyDown is true only on the frame the key goes down, so a held key closes the prompt
+		// once.
 		if(iAni != utilConstNumber.SHNormal) 
 			return;
 		
-		if(Input.GetKey(KeyCode.Escape))
+		if(Input.GetKeyDown(KeyCode.Escape))
 		{
 			OnClickPrevious();
 		}

@@ -81,7 +81,7 @@ public class ctrlViewWeb : ctrlView
 		if(iAni != utilConstNumber.SHNormal) 
 			return;
 		
-		if(Input.GetKey(KeyCode.Escape))
+		if(Input.GetKeyDown(KeyCode.Escape))
 		{
 			OnClickPrevious();
 		}

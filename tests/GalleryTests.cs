@@ -48,7 +48,10 @@ public class GalleryTests
 		Assert.Contains("Frame/ViewGallary state=Normal", strOut);
 		Assert.DoesNotContain("ViewGallaryDetail", strOut);
 
-		Assert.Contains("Frame/ViewGameMain state=Normal", _Send(run, "key Escape", "wait 1", "dump"));
+		// Escape held for a second goes back once: the menu does not go on to ask to leave.
+		strOut = _Send(run, Enumerable.Repeat("key Escape", 30).Concat(new[] { "wait 1", "dump" }).ToArray());
+		Assert.Contains("Frame/ViewGameMain state=Normal", strOut);
+		Assert.DoesNotContain("ViewLeaveGame", strOut);
 		aLines = _Lines(_Send(run, "click BtnToAR", "wait 1", "track me0111a_2", "key Escape", "wait 1", "click BtnToGallery", "wait 1", "dump"));
 		Assert.Contains(Sv + "me0111a pos=(0, 83, 0) sprite=me0111a atlas=icon_000" + strWhite, aLines);
 		Assert.Contains(aLines, s => s.StartsWith(Sv + "me0111a/SprtNew"));
@@ -66,13 +69,17 @@ public class GalleryTests
 			Assert.Contains(Detail + "TransSvRobot/Pages/SprtPage1/SPBack sprite=me1301a_cn_B atlas=me1301a width=100 color=1,1,1,1", aLines);
 			Assert.Contains(Detail + "ModelRoot/me1301a layer=9 pos=(0, -0.1, 0)", aLines);
 			Assert.Contains(Detail + "TransSvRobot", aLines);
+			// The model camera stays one screen to the right until the pages pass -1080.
+			Assert.Contains(Detail + "ModelCamera rect=1.5,0.2,0.5,0.6", aLines);
 			Assert.Contains("\"ListNewRobot\":[]", File.ReadAllText(Path.Combine(strData, "Saves/PlayerState.json")));
 
 			Assert.Contains(Detail + "TransSvRobot pos=(-900, 0, 0)", _Lines(_Send(run, "click BtnRightPage", "dump")));
 			aLines = _Lines(_Send(run, "click BtnRightPage", "click BtnRightPage", "dump"));
 			Assert.Contains(Detail + "TransSvRobot pos=(-1800, 0, 0)", aLines);
 			Assert.Contains(Detail + "ModelCamera rect=0.5,0.2,0.5,0.6", aLines);
-			Assert.Contains(Detail + "TransSvRobot pos=(-900, 0, 0)", _Lines(_Send(run, "click BtnLeftPage", "dump")));
+			aLines = _Lines(_Send(run, "click BtnLeftPage", "wait 0.1", "dump"));
+			Assert.Contains(Detail + "TransSvRobot pos=(-900, 0, 0)", aLines);
+			Assert.Contains(Detail + "ModelCamera rect=1.5,0.2,0.5,0.6", aLines);
 
 			Assert.Contains(Detail + "ModelRoot/me1301a layer=9 pos=(0, -0.1, 0) rot=(0, 10, 0)", _Lines(_Send(run, "click BtnTurnLeft", "dump")));
 			Assert.Contains(Detail + "ModelRoot/me1301a layer=9 pos=(0, -0.1, 0)", _Lines(_Send(run, "click BtnTurnRight", "dump")));

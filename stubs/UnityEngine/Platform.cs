@@ -86,13 +86,15 @@ namespace UnityEngine
 	public static class Input
 	{
 		private static HashSet<KeyCode> s_setKeys = new HashSet<KeyCode>();
+		private static HashSet<KeyCode> s_setKeysBefore = new HashSet<KeyCode>();
 		private static Touch[] s_aTouches = new Touch[0];
 
 		/// <summary>A phone has no mouse.</summary>
 		public static Vector3 mousePosition { get { return Vector3.zero; } }
 		public static int touchCount { get { return s_aTouches.Length; } }
 		public static Touch GetTouch(int index) { return s_aTouches[index]; }
-		public static bool GetKey(KeyCode key) { return s_setKeys.Contains(key); }
+		/// <summary>Held in this frame and not in the one before.</summary>
+		public static bool GetKeyDown(KeyCode key) { return s_setKeys.Contains(key) && !s_setKeysBefore.Contains(key); }
 		public static bool GetMouseButton(int button) { return false; }
 
 		/// <summary>The host's call: the keys held and the fingers on the screen for the next frame.</summary>
@@ -105,6 +107,7 @@ namespace UnityEngine
 				aTouches[i].deltaPosition = i < s_aTouches.Length ? aTouchPositions[i] - s_aTouches[i].position : Vector2.zero;
 			}
 			s_aTouches = aTouches;
+			s_setKeysBefore = s_setKeys;
 			s_setKeys = new HashSet<KeyCode>(keys);
 		}
 	}
