@@ -66,7 +66,7 @@ public class utilCsvReader
 		float[,] rStatistics = null;
 		if(System.IO.File.Exists(strFileName))
 		{
-			System.IO.StreamReader reader = new System.IO.StreamReader(strFileName);
+			using System.IO.StreamReader reader = new System.IO.StreamReader(strFileName);
 			string strContent = reader.ReadToEnd();
 			string[] strRow = strContent.Split('\n');
 			string[] strData = strRow[0].Trim().Split(',');
@@ -143,7 +143,7 @@ public class utilCsvReader
 		string[,] rStatistics = null;
 		if(System.IO.File.Exists(strFileName))
 		{
-			System.IO.StreamReader reader = new System.IO.StreamReader(strFileName);
+			using System.IO.StreamReader reader = new System.IO.StreamReader(strFileName);
 			string strContent = reader.ReadToEnd();
 			string[] strRow = strContent.Split('\n');
 			string[] strData = strRow[0].Trim().Split(',');

@@ -45,7 +45,7 @@ public class utilMD5
 		// A missing file returns an empty string, not a hash.
 		if(System.IO.File.Exists(strPath))
 		{
-			System.IO.FileStream oFile = new System.IO.FileStream(strPath, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read);
+			using System.IO.FileStream oFile = new System.IO.FileStream(strPath, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read);
 			byte[] aFileByteData = new byte[oFile.Length];
 			int iFileLength = (int)oFile.Length;
 			int iOffset = 0;

@@ -151,6 +151,8 @@ public class RulesTests
 		Assert.Equal("900150983cd24fb0d6963f7d28e17f72", utilMD5.GetMd5Hash("abc"));
 		Assert.Equal("900150983cd24fb0d6963f7d28e17f72", utilMD5.GetMd5Hash(new byte[] { 97, 98, 99 }));
 		Assert.Equal("900150983cd24fb0d6963f7d28e17f72", utilMD5.GetFileMd5Hash(strFile));
+		// The hash let go of the file: it opens for writing with no sharing.
+		new FileStream(strFile, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Dispose();
 		Assert.Equal("", utilMD5.GetFileMd5Hash(strFile + ".missing"));
 		Assert.True(utilMD5.VerifyMd5Hash("abc", "900150983CD24FB0D6963F7D28E17F72"));
 		Assert.False(utilMD5.VerifyMd5Hash("abd", "900150983cd24fb0d6963f7d28e17f72"));
