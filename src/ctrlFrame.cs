@@ -95,6 +95,7 @@ public class ctrlFrame : MonoBehaviour
         ctrlView viewPrevious1 = m_listViews.Count - 1 < 0 ? null : m_listViews [m_listViews.Count-1];
         StartCoroutine (SwitchFrame (viewPrevious1,viewPrevious2));     
         m_listViews.RemoveRange (1, m_listViews.Count - 1);
+        _CheckBtnPrevious ();
     }
 
     public void PopViewNoShowPrevious()

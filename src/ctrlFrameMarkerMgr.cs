@@ -24,6 +24,8 @@ public class ctrlFrameMarkerMgr : ptnSingletonMono<ctrlFrameMarkerMgr> {
             if (bParseResult)
             {
                 MarkerBehaviour mbInst = mtInst.CreateMarker(iMarkerId, strRobotId + "_" + strMarkerId, 1f) as MarkerBehaviour;
+                if (mbInst == null)
+                    yield break;
                 mbInst.gameObject.AddComponent(typeof(DefaultTrackableEventHandler));
 
                 if (mbInst != null && aryCallbacks != null)

@@ -70,7 +70,7 @@ public class ctrlRobot : MonoBehaviour, ITrackableEventHandler
         }
 
         // This is the drag budget for one press: 4 units with a mouse and 40 units with touch.
-        if (m_bHasInput && m_fDragAmount==0f)
+        if (m_bHasInput && !bPreHasInput)
         {
             m_fDragAmount= UICamera.currentScheme==UICamera.ControlScheme.Mouse ? 4f:40f;
         }
