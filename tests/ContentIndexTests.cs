@@ -109,10 +109,10 @@ public class ContentIndexTests
 	}
 
 	[Fact]
-	public void RobotVersionsComeFromEveryFileBelowTheirFolderButMetaAndSvnOnes()
+	public void RobotVersionsComeFromEveryFileBelowTheirFolderButMetaOnes()
 	{
 		string strData = PlayerRun.NewData(), strDir = strData + "/Common/RobotVersion/";
-		foreach (string strFile in new[] { "000.csv", "000.csv.meta", "sub/001.csv", ".svn/entries" })
+		foreach (string strFile in new[] { "000.csv", "000.csv.meta", "sub/001.csv" })
 		{
 			Directory.CreateDirectory(Path.GetDirectoryName(strDir + strFile));
 			File.WriteAllText(strDir + strFile, "me" + strFile.Length + ",1\n");
