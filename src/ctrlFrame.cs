@@ -133,7 +133,7 @@ public class ctrlFrame : MonoBehaviour
                 viewFrom.Hide ();
                 while (!viewFrom.IsEnd ()) {
                     // IsEnd is polled about 30 times per second until the hide animation finishes.
-                    yield return new WaitForSeconds (0.033333335f);           
+                    yield return new WaitForSeconds (utilConstNumber.TimeOneFrame);           
                 }
                 viewFrom.gameObject.SetActive (false);
             }

@@ -10,7 +10,7 @@ public class ctrlRobot : MonoBehaviour, ITrackableEventHandler
     protected bool  m_bRotated=false;
     protected bool  m_bHasInput=false;
     protected float m_fDragAmount = 0f;
-    protected float m_fRotateRate=-1f;
+    protected float m_fRotateRate=utilConstNumber.RobotRotateRate;
 
     private Animator m_Animator = null;
 
@@ -72,7 +72,7 @@ public class ctrlRobot : MonoBehaviour, ITrackableEventHandler
         // This is the drag budget for one press: 4 units with a mouse and 40 units with touch.
         if (m_bHasInput && !bPreHasInput)
         {
-            m_fDragAmount= UICamera.currentScheme==UICamera.ControlScheme.Mouse ? 4f:40f;
+            m_fDragAmount= UICamera.currentScheme==UICamera.ControlScheme.Mouse ? utilConstNumber.DragThresholdMouse:utilConstNumber.DragThresholdTouch;
         }
 
         if (m_bRotated) 

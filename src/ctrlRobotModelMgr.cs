@@ -40,7 +40,7 @@ public class ctrlRobotModelMgr : ptnSingletonMono<ctrlRobotModelMgr>
 
         // The cache holds at most three models, so the oldest is destroyed and one model bundle is
         // unloaded before a fourth is loaded.
-        if (m_quRobotModel.Count > 2)
+        if (m_quRobotModel.Count > utilConstNumber.MaxRobotModelInRam)
         {
             GameObject gobjOldest=m_quRobotModel.Dequeue ();
             ptnSingletonMono<ctrlAssetBundleMgr>.Instance.UnloadOneModelAssetBundle ();

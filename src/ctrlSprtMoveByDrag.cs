@@ -64,7 +64,7 @@ public class ctrlSprtMoveByDrag : MonoBehaviour
     {
         // Subtracting -10 adds ten degrees, so left turns increase the angle and right turns
         // decrease it.
-        m_fModelCurAngle -=  (-10);
+        m_fModelCurAngle -= utilConstNumber.RobotRotateRateButton;
         if (m_gobjRobotModel != null) {    
             m_gobjRobotModel.transform.localRotation = Quaternion.Euler (0f, m_fModelCurAngle, 0f);
         }
@@ -72,7 +72,7 @@ public class ctrlSprtMoveByDrag : MonoBehaviour
 
     public void OnClickTurnRight()
     {
-        m_fModelCurAngle += (-10);
+        m_fModelCurAngle += utilConstNumber.RobotRotateRateButton;
         if (m_gobjRobotModel != null) {    
             m_gobjRobotModel.transform.localRotation = Quaternion.Euler (0f, m_fModelCurAngle, 0f);
         }
@@ -96,7 +96,7 @@ public class ctrlSprtMoveByDrag : MonoBehaviour
             m_gobjRobotModel.transform.Translate (new Vector3 (0f, -0.5f, 0f));     
             // The model uses a local scale of 300 while the pinch gesture scales this parent, so
             // the two scales multiply.
-            m_gobjRobotModel.transform.localScale = new Vector3 (300f, 300f, 300f);
+            m_gobjRobotModel.transform.localScale = new Vector3 (utilConstNumber.ModelScaleInUI, utilConstNumber.ModelScaleInUI, utilConstNumber.ModelScaleInUI);
             utilLayer.ChangeLayersRecursively (m_gobjRobotModel.transform, "Model");
             m_gobjRobotModel.SetActive (true);
             m_strRobotId = strRobotId;
@@ -152,7 +152,7 @@ public class ctrlSprtMoveByDrag : MonoBehaviour
         float deltaMagnitudeDiff = touchDeltaMag - prevTouchDeltaMag;
 
         // Change the scale based on the change in distance between the touches.
-        float NewScale = transform.localScale.x + deltaMagnitudeDiff * 0.01f;
+        float NewScale = transform.localScale.x + deltaMagnitudeDiff * utilConstNumber.TouchScaleFactor;
         // The scale is clamped between ModelScale.x as the minimum and ModelScale.y as the
         // maximum.
         NewScale = NewScale < utilConstNumber.ModelScale.x ? utilConstNumber.ModelScale.x : NewScale;

@@ -177,7 +177,7 @@ public class ctrlViewGallaryDetail : ctrlView
         }
         // Subtracting -10 adds 10 degrees. Left increases the angle and right decreases it, and
         // the angle is never wrapped.
-        m_fModelCurAngle -= -10.0f;
+        m_fModelCurAngle -= utilConstNumber.RobotRotateRateButton;
         m_transModel.localRotation = Quaternion.Euler(0.0f, m_fModelCurAngle, 0.0f);
     }
     public void OnClickTurnRight()
@@ -191,7 +191,7 @@ public class ctrlViewGallaryDetail : ctrlView
         {
             return;
         }
-        m_fModelCurAngle += -10.0f;
+        m_fModelCurAngle += utilConstNumber.RobotRotateRateButton;
         m_transModel.localRotation = Quaternion.Euler(0.0f, m_fModelCurAngle, 0.0f);
     }
     /// <summary>

@@ -185,7 +185,7 @@ public class ctrlViewLoading : ctrlView
 		
 		UILoadingBarRight.gameObject.SetActive(true);
 		// Keeps the finished bar and its right cap on screen for one second before leaving.
-		yield return new WaitForSeconds(1f);
+		yield return new WaitForSeconds(utilConstNumber.DefaultWaitingTime);
 		m_bIsUpdated = true;
 		FrameOwner.PushViewAndRemoveLast(((ctrlFreamGame)FrameOwner).ViewGameStart);
 	}
