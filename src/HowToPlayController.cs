@@ -9,11 +9,11 @@ public class HowToPlayController : MonoBehaviour
 	/// <summary>
 	/// PlayerPrefs key. A missing key reads as 0, meaning the user has not opted out.
 	/// </summary>
-	private string isAutoHasDone = "IsAutoHasDone";
+	private string strKeyAutoHasDone = "IsAutoHasDone";
 
 	void Start()
 	{
-		if (PlayerPrefs.GetInt(isAutoHasDone) == 0)
+		if (PlayerPrefs.GetInt(strKeyAutoHasDone) == 0)
 			ShowHowToPlay();
 		else
 			HideHowToPlay();
@@ -22,7 +22,7 @@ public class HowToPlayController : MonoBehaviour
 	public void ShowHowToPlay() 
 	{
 		goOfHowToPlay.SetActive(true);
-		if (PlayerPrefs.GetInt(isAutoHasDone) != 0) 
+		if (PlayerPrefs.GetInt(strKeyAutoHasDone) != 0) 
 		{
 			// After opting out, only the opt-out button is hidden. The overlay still shows.
 			goBtnOfStopAutoHide.SetActive(false);	
@@ -36,7 +36,7 @@ public class HowToPlayController : MonoBehaviour
 
 	public void HideAndNotShow()
 	{
-		PlayerPrefs.SetInt(isAutoHasDone, 1);
+		PlayerPrefs.SetInt(strKeyAutoHasDone, 1);
 		// Saved at once so the choice survives if the app is killed.
 		PlayerPrefs.Save();
 		HideHowToPlay();

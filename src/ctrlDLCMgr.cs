@@ -127,13 +127,13 @@ public class ctrlDLCMgr : ptnSingletonMono<ctrlDLCMgr>
                             string prefix = string.Empty;
                             if (split[1] == "Model")
                             {
-                                string[] AtlasSplit = split[2].Split('_');
-                                prefix = AtlasSplit[0];
+                                string[] ModelSplit = split[2].Split('_');
+                                prefix = ModelSplit[0];
                             }
                             else
                             {
-                                string[] ModelSplit = split[2].Split('.');
-                                prefix = ModelSplit[0];
+                                string[] AtlasSplit = split[2].Split('.');
+                                prefix = AtlasSplit[0];
                             }
 
                             if (robotNameList.Contains(prefix))
@@ -270,13 +270,13 @@ public class ctrlDLCMgr : ptnSingletonMono<ctrlDLCMgr>
                                 string prefix = string.Empty;
                                 if (split[1] == "Model")
                                 {
-                                    string[] AtlasSplit = split[2].Split('_');
-                                    prefix = AtlasSplit[0];
+                                    string[] ModelSplit = split[2].Split('_');
+                                    prefix = ModelSplit[0];
                                 }
                                 else
                                 {
-                                    string[] ModelSplit = split[2].Split('.');
-                                    prefix = ModelSplit[0];
+                                    string[] AtlasSplit = split[2].Split('.');
+                                    prefix = AtlasSplit[0];
                                 }
 
                                 if (robotNameList.Contains(prefix))

@@ -94,9 +94,9 @@ public class ctrlRobot : MonoBehaviour, ITrackableEventHandler
         {
             // Rotation starts only when the first press ray hits any collider.
             Ray ray = Camera.main.ScreenPointToRay (v3MousePos);
-            RaycastHit[] raycastWinner = Physics.RaycastAll (ray); 
+            RaycastHit[] raycastHits = Physics.RaycastAll (ray); 
 
-            if (raycastWinner.Length > 0)
+            if (raycastHits.Length > 0)
             {
                 m_bRotated = true;
                 m_v3PreInputPos= v3MousePos;

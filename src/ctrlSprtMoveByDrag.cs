@@ -106,7 +106,7 @@ public class ctrlSprtMoveByDrag : MonoBehaviour
     {
         // Clearing the last position stops the next one-finger drag from jumping from an old
         // point.
-        m_v2PreTouchPos = Vector3.zero;
+        m_v2PreTouchPos = Vector2.zero;
         if (m_iPreviousTouchCount == 1 || m_iPreviousTouchCount==2) {
             m_iPreviousTouchCount=0;
         }
@@ -175,8 +175,8 @@ public class ctrlSprtMoveByDrag : MonoBehaviour
                 m_v3PreMousePos = Input.mousePosition;
             }
 
-            Vector3 v2MoveDistance = Input.mousePosition - m_v3PreMousePos;
-            this.transform.localPosition += v2MoveDistance;
+            Vector3 v3MoveDistance = Input.mousePosition - m_v3PreMousePos;
+            this.transform.localPosition += v3MoveDistance;
             m_v3PreMousePos = Input.mousePosition;
         } else {
             m_v3PreMousePos = Vector3.zero;

@@ -174,12 +174,12 @@ public class ctrlViewGallary : ctrlView
 					continue;
 				}
                 GameObject obj = GameObject.Instantiate(m_gobjRobotIconPrefab) as GameObject;
-                ctrlReplaceByAssetBundle aBstr = obj.GetComponent<ctrlReplaceByAssetBundle>();
-                if (aBstr != null)
+                ctrlReplaceByAssetBundle replaceByAssetBundle = obj.GetComponent<ctrlReplaceByAssetBundle>();
+                if (replaceByAssetBundle != null)
                 {
                     // Turned off so that the asset-bundle replacement does not run on these
                     // copies.
-                    aBstr.enabled = false;
+                    replaceByAssetBundle.enabled = false;
                 }
                 obj.transform.name = pRobot.RobotId;
                 obj.transform.parent = SvRobots.transform;

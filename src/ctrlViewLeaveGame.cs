@@ -23,12 +23,12 @@ public class ctrlViewLeaveGame : ctrlView
 			objLeaveUI.transform.Reset();
 			objLeaveUI.transform.localPosition = UIPrefab.transform.position;
 			
-			var p = objLeaveUI.GetComponentsInChildren<UIButton>();
+			var aryButtons = objLeaveUI.GetComponentsInChildren<UIButton>();
 			
 			// Button order follows the prefab's child order: the first is Yes and the second is
 			// No. A prefab with fewer than two buttons throws here.
-			p[0].onClick.Add(new EventDelegate(this, "OnClickYes"));
-			p[1].onClick.Add(new EventDelegate(this, "OnClickNo"));
+			aryButtons[0].onClick.Add(new EventDelegate(this, "OnClickYes"));
+			aryButtons[1].onClick.Add(new EventDelegate(this, "OnClickNo"));
 		}
 	}
 	
