@@ -37,8 +37,7 @@ public class ctrlAssetBundleMgr : ptnSingletonMono<ctrlAssetBundleMgr> {
         string strResName = strBundlePath + ":" + strAssetName;
         if (!m_mapResources.ContainsKey(strResName))
         {
-            AssetBundle curAssetBundle = null;
-            curAssetBundle = AssetBundle.LoadFromFile(strBundlePath);
+            AssetBundle curAssetBundle = AssetBundle.LoadFromFile(strBundlePath);
 
             if (curAssetBundle == null)
             {
@@ -93,8 +92,7 @@ public class ctrlAssetBundleMgr : ptnSingletonMono<ctrlAssetBundleMgr> {
         {
             if (!callBackDic.ContainsKey(strResName))
             {
-                OnAssetBundleLoaded CallBack = new OnAssetBundleLoaded(CallBackAfterLoad);                
-                callBackDic.Add(strResName, CallBack);
+                callBackDic.Add(strResName, CallBackAfterLoad);
                 StartCoroutine(_LoadFromAssetBundleAsync(strBundlePath ,strAssetName, CallBackAfterLoad));
             }
             else

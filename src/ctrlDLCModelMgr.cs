@@ -55,9 +55,7 @@ public class ctrlDLCModelMgr : ptnSingleton<ctrlDLCModelMgr>{
 
         if (m_mapModels.ContainsKey(strBundle) && m_mapModels[strBundle].ContainsKey(strModelName))
         {
-            GameObject tempModelPrefab = null;
-            tempModelPrefab = ctrlAssetBundleMgr.Instance.LoadFromAssetBundle(ctrlAssetBundleMgr.ASSETBUNDLE_TYPE.MODEL, PathModelFolder + strBundle, strModelName) as GameObject;
-            return tempModelPrefab;
+            return ctrlAssetBundleMgr.Instance.LoadFromAssetBundle(ctrlAssetBundleMgr.ASSETBUNDLE_TYPE.MODEL, PathModelFolder + strBundle, strModelName) as GameObject;
         }
         return null;
     }

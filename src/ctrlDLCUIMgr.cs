@@ -62,9 +62,7 @@ public class ctrlDLCUIMgr : ptnSingleton<ctrlDLCUIMgr>
 
         if (m_mapUIs.ContainsKey(strBundle) && m_mapUIs[strBundle].ContainsKey(strUIName))
         {
-            GameObject tempUIPrefab = null;
-            tempUIPrefab = ctrlAssetBundleMgr.Instance.LoadFromAssetBundle(ctrlAssetBundleMgr.ASSETBUNDLE_TYPE.UI, PathUIFolder + strBundle, strUIName) as GameObject;
-            return tempUIPrefab;
+            return ctrlAssetBundleMgr.Instance.LoadFromAssetBundle(ctrlAssetBundleMgr.ASSETBUNDLE_TYPE.UI, PathUIFolder + strBundle, strUIName) as GameObject;
         }
 
         return null;

@@ -80,7 +80,7 @@ public class ctrlRobot : MonoBehaviour, ITrackableEventHandler
             if (m_bHasInput) 
             {
                 // x and y deltas are summed, so a diagonal drag of (+10,-10) gives zero rotation.
-                float fDragDistance = ((v3MousePos.x)-(m_v3PreInputPos.x)) + ((v3MousePos.y)-(m_v3PreInputPos.y));
+                float fDragDistance = (v3MousePos.x - m_v3PreInputPos.x) + (v3MousePos.y - m_v3PreInputPos.y);
                 m_fDragAmount-=Mathf.Abs(fDragDistance);
                 m_v3RoborRotNow.y += fDragDistance*m_fRotateRate;
                 transform.localEulerAngles = m_v3RoborRotNow;

@@ -111,8 +111,7 @@ public class ctrlViewGallary : ctrlView
     }
     public override bool IsEnd()
     {
-        bool bEnd = (this.Animator.GetCurrentAnimatorStateInfo(0).fullPathHash == utilConstNumber.SHDisapeared);
-        return bEnd;
+        return (this.Animator.GetCurrentAnimatorStateInfo(0).fullPathHash == utilConstNumber.SHDisapeared);
     }
 
     /// <summary>
@@ -227,7 +226,7 @@ public class ctrlViewGallary : ctrlView
 
         for (int i = 0; i < ptnSingletonMono<ctrlRobotVersionMgr>.Instance.ListRobotVersions.Count; ++i)
         {
-            bool bSel = (i == iSelRobotVersion ? true : false);
+            bool bSel = (i == iSelRobotVersion);
             Color color = (bSel ? utilConstNumber.CrWhite : utilConstNumber.CrGray);
             m_listTab[i].GetComponent<UISprite>().color = color;
             m_listTab[i].GetComponent<UIButton>().defaultColor = color;

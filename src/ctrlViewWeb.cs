@@ -33,9 +33,7 @@ public class ctrlViewWeb : ctrlView
 			// A mobile Safari user agent makes the page serve its mobile layout.
 			m_WebViewObj.Init(null, false, "Mozilla/5.0 (iPhone; CPU iPhone OS 7_1_2 like Mac OS X) AppleWebKit/537.51.2 (KHTML, like Gecko) Version/7.0 Mobile/11D257 Safari/9537.53");
 			
-			string strUrl = utilURLs.UrlOfNews;
-			
-			m_WebViewObj.LoadURL(strUrl);
+			m_WebViewObj.LoadURL(utilURLs.UrlOfNews);
 			
 			// Leaves the top 200 pixels uncovered so the exit button stays reachable.
 			m_WebViewObj.SetMargins(0, 200, 0, 0);
